@@ -1,0 +1,366 @@
+namespace Pribero
+{
+	using System.Drawing;
+	using System.Drawing.Imaging;
+	using System.Media;
+
+	/// <summary>
+	/// Correlation filter.
+	/// </summary>
+	public class Correlation2
+	{
+		// Factors:
+		protected int[] factors;
+		/// <summary>
+		/// Kernel length. Blur keeps it odd, so factors[size/2] is the center tap. div is the sum
+		/// of all taps and normalizes pixels whose whole kernel fits inside the image.
+		/// </summary>
+		protected int size;
+
+		// Divident:
+		protected int div;
+
+		/// <summary>
+		/// Creates the correlation matrix.
+		/// </summary>
+		public void Init()
+		{
+		}
+
+		/// <summary>
+		/// Use this correlation filter also in Y-direction.
+		/// </summary>
+		protected bool useY=true;
+
+		/// <summary>
+		/// Standard constructor.
+		/// </summary>
+		protected Correlation2()
+		{
+		}
+
+		/// <summary>
+		/// Applies the correlation filter. Returns a transformed image.
+		/// </summary>
+		/// <param name="srcImg">Source image.</param>
+		/// <returns>Transformed image.</returns>
+		public Bitmap Apply(Bitmap srcImg)
+		{
+			// First in X-direction.
+			Bitmap dstImg=ApplyX(srcImg);
+			// Now in Y-direction.
+			if (dstImg!=null)
+				if (useY)
+				{
+					// The X-pass bitmap is only an intermediate, so it is disposed once the Y pass
+					// has made its own copy. The caller owns the returned bitmap.
+					Bitmap tmpImg=ApplyY(dstImg);
+					dstImg.Dispose(); dstImg=null;
+					return tmpImg;
+				}
+				else
+					return dstImg;
+			else
+				return (Bitmap)srcImg.Clone();
+		}
+		
+		/// <summary>
+		/// Applies the correlation in X-direction.
+		/// </summary>
+		/// <param name="srcImg">Source image.</param>
+		/// <returns>Returned processed image.</returns>
+		public unsafe Bitmap ApplyX(Bitmap srcImg)
+		{
+			int w=srcImg.Width;
+			int h=srcImg.Height;
+
+			// Returned image:
+			Bitmap dstImg=(Bitmap)srcImg.Clone();
+
+			// Lock the images:
+			BitmapData srcData=dstImg.LockBits(new Rectangle(0,0,w,h),ImageLockMode.ReadWrite,PixelFormat.Format32bppArgb);
+			// The output is a clone written in place, while every tap reads the untouched source,
+			// so results already written never feed later pixels.
+			BitmapData timageData=(BitmapData)srcImg.LockBits(new Rectangle(0,0,w,h),ImageLockMode.ReadOnly,PixelFormat.Format32bppArgb);
+
+			int timageStride=timageData.Stride;
+			// Padding bytes at the end of each row. Both bitmaps share width and format, so one
+			// offset advances both pointers.
+			int timageOffset=timageStride-w*4;
+
+			int x,y,k,p,q,r,t,si2;
+			si2=size/2;
+			// Limiting the half-width on narrow images keeps the three column ranges from
+			// overlapping. For example, size 31 on a 20-pixel-wide image gives si2 = 10 instead of
+			// 15.
+			if (si2>w/2)
+			{
+				// Correct borders:
+				si2=w/2;
+			}
+			int u,v,m,w2,start;
+			byte* timage;
+			byte *srcP,pk;
+			// First.
+			timage=(byte*)((void*)timageData.Scan0);
+			srcP=(byte*)((void*)srcData.Scan0);
+			// Loop over all lines.
+			for (y=0;y<h;y++)
+			{
+				// Calculate pixels that have their kernel outside the picture in X-direction at left border.
+				for (x=0;x<si2;x++)
+				{				
+					// u+m maps source column m to its kernel tap. m-x is that column relative to
+					// the current pixel, which timage points at.
+					u=si2-x;
+					t=0; k=0; p=0; q=0; r=0; v=0; q=0;
+					w2=x+si2;
+					if (w2>w)
+						w2=w;
+					for (m=0;m<w2;m++)
+					{
+						q=factors[u+m];
+						t+=q;
+						// pk is the current source pixel.
+						pk=(byte*)(&(((int*)timage)[m-x]));
+						r+=q*(*(pk+2));		// Red.
+						v+=q*(*(pk+1));		// Green.
+						p+=q*(*pk);		// Blue.
+						k+=q*(*(pk+3));		// Alpha.
+					}
+					// Only the taps inside the image are summed, so dividing by their own total t
+					// keeps edge brightness. If they sum to zero, the raw sum goes straight to the
+					// clamp.
+					if (t!=0)
+					{
+						r/=t; v/=t; p/=t; k/=t;
+					}
+					*(srcP+2)=(byte)(r<=255?(r>=0?r:0):255);	// Red.
+					*(srcP+1)=(byte)(v<=255?(v>=0?v:0):255);	// Green.
+					*srcP=(byte)(p<=255?(p>=0?p:0):255);		// Blue.
+					*(srcP+3)=(byte)(k<=255?(k>=0?k:0):255);	// Alpha.
+					// Next pixel:
+					srcP+=4;
+					timage+=4;
+				}
+
+
+				// Calculate pixels that have their kernel in picture in X-direction.
+				for (x=si2;x<w-si2;x++)
+				{
+					u=si2-x;
+					k=0; p=0; q=0; r=0; v=0; q=0;
+					for (m=x-si2;m<=x+si2;m++)
+					{
+						q=factors[u+m];
+						pk=(byte*)(&(((int*)timage)[m-x]));
+						r+=q*(*(pk+2));	// Red.
+						v+=q*(*(pk+1));	// Green.
+						p+=q*(*pk);	// Blue.
+						k+=q*(*(pk+3));	// Alpha.
+					}
+					// All taps lie inside the image here, so the precomputed div equals their
+					// total.
+					if (div!=0)
+					{
+						r/=div; v/=div; p/=div; k/=div;
+					}
+					*(srcP+2)=(byte)(r<=255?(r>=0?r:0):255);	// Red.
+					*(srcP+1)=(byte)(v<=255?(v>=0?v:0):255);	// Green.
+					*srcP=(byte)(p<=255?(p>=0?p:0):255);		// Blue.
+					*(srcP+3)=(byte)(k<=255?(k>=0?k:0):255);	// Alpha.
+					// Next pixel:
+					srcP+=4;
+					timage+=4;
+				}
+				
+				// Calculate pixels that have their kernel outside the picture in X-direction at right border.
+				for (x=w-si2;x<w;x++)
+				{
+					u=si2-x;
+					t=0; k=0; p=0; q=0; r=0; v=0; q=0;
+					start=x-si2;
+					if (start<0)
+						start=0;
+					for (m=start;m<w;m++)
+					{
+						q=factors[u+m]; t+=q;
+						pk=(byte*)(&(((int*)timage)[m-x]));
+						r+=q*(*(pk+2));	// Red.
+						v+=q*(*(pk+1));	// Green.
+						p+=q*(*pk);	// Blue.
+						k+=q*(*(pk+3));	// Alpha.
+					}
+					if (t!=0)
+					{
+						r/=t; v/=t; p/=t; k/=t;
+					}
+					*(srcP+2)=(byte)(r<=255?(r>=0?r:0):255);	// Red.
+					*(srcP+1)=(byte)(v<=255?(v>=0?v:0):255);	// Green.
+					*srcP=(byte)(p<=255?(p>=0?p:0):255);		// Blue.
+					*(srcP+3)=(byte)(k<=255?(k>=0?k:0):255);	// Alpha.
+					// Next pixel:
+					srcP+=4;
+					timage+=4;
+				}
+				// Both pointers already moved w pixels in this row, so this skips only the row
+				// padding.
+				srcP+=timageOffset;
+				timage+=timageOffset;
+			}
+
+			// Unlock the images.
+			dstImg.UnlockBits(srcData);
+			srcImg.UnlockBits(timageData);
+
+			return dstImg;
+
+		}
+
+        /// <summary>
+		/// Applies the correlation in Y-direction.
+		/// </summary>
+        /// <param name="srcImg">Source image.</param>
+		/// <returns>Returned processed image.</returns>
+        public unsafe Bitmap ApplyY(Bitmap srcImg)
+		{
+			int w=srcImg.Width;
+			int h=srcImg.Height;
+
+			// Returned image:
+			Bitmap dstImg=(Bitmap)srcImg.Clone();
+
+			// Lock the images:
+			BitmapData srcData=dstImg.LockBits(new Rectangle(0,0,w,h),ImageLockMode.ReadWrite,PixelFormat.Format32bppArgb);
+			BitmapData timageData=(BitmapData)srcImg.LockBits(new Rectangle(0,0,w,h),ImageLockMode.ReadOnly,PixelFormat.Format32bppArgb);
+
+			int timageStride=timageData.Stride;
+			int minusWStride=timageStride-w*4;
+
+			int x,y,k,p,q,r,t,si2;
+			si2=size/2;
+			// Same limit as the X pass, taken against the height.
+			if (si2>h/2)
+			{
+				// Correct borders:
+				si2=h/2;
+			}
+			int u,v,m,h2,start;
+			byte *timage,srcP,pk;
+			timage=(byte*)((void*)timageData.Scan0);
+			srcP=(byte*)((void*)srcData.Scan0);
+			// timage and srcP walk the image once, top to bottom, so the top, middle and bottom
+			// row loops must stay in this order.
+			for (y=0;y<si2;y++)
+			{
+				// Calculate pixels that have their kernel outside the picture in Y-direction at top border.
+				for (x=0;x<w;x++)
+				{
+					u=si2-y;
+					t=0; k=0; p=0; q=0; r=0; v=0; q=0;
+					h2=y+si2;
+					if (h2>h)
+						h2=h;
+					for (m=0;m<h2;m++)
+					{
+						q=factors[u+m];
+						t+=q;
+						// pk is the current source pixel.
+						pk=(byte*)(&(timage[(m-y)*timageStride]));
+						r+=q*(*(pk+2));		// Red.
+						v+=q*(*(pk+1));		// Green.
+						p+=q*(*pk);		    // Blue.
+						k+=q*(*(pk+3));		// Alpha.
+					}
+					if (t!=0)
+					{
+						r/=t; v/=t; p/=t; k/=t;
+					}
+					*(srcP+2)=(byte)(r<=255?(r>=0?r:0):255);	// Red.
+					*(srcP+1)=(byte)(v<=255?(v>=0?v:0):255);	// Green.
+					*srcP=(byte)(p<=255?(p>=0?p:0):255);		// Blue.
+					*(srcP+3)=(byte)(k<=255?(k>=0?k:0):255);	// Alpha.
+					// Next pixel:
+					srcP+=4;
+					timage+=4;
+				}
+				// Next scanline:
+				timage+=minusWStride;
+				srcP+=minusWStride;
+			}
+
+
+			// Calculate pixels that have their kernel in picture in Y-direction.
+			for (y=si2;y<h-si2;y++)
+			{
+				for (x=0;x<w;x++)
+				{
+					u=si2-y;
+					k=0; p=0; q=0; r=0; v=0; q=0;
+					for (m=y-si2;m<=y+si2;m++)
+					{
+						q=factors[u+m];
+						pk=(byte*)(&(timage[(m-y)*timageStride]));
+						r+=q*(*(pk+2));	// Red.
+						v+=q*(*(pk+1));	// Green.
+						p+=q*(*pk);	// Blue.
+						k+=q*(*(pk+3));	// Alpha.
+					}
+					if (div!=0)
+					{
+						r/=div; v/=div; p/=div; k/=div;
+					}
+					*(srcP+2)=(byte)(r<=255?(r>=0?r:0):255);	// Red.
+					*(srcP+1)=(byte)(v<=255?(v>=0?v:0):255);	// Green.
+					*srcP=(byte)(p<=255?(p>=0?p:0):255);		// Blue.
+					*(srcP+3)=(byte)(k<=255?(k>=0?k:0):255);	// Alpha.
+					// Next pixel:
+					srcP+=4;
+					timage+=4;
+				}
+				// Next scanline:
+				timage+=minusWStride;
+				srcP+=minusWStride;
+			}
+			
+			// Calculate pixels that have their kernel outside the picture in Y-direction at bottom border.
+			for (y=h-si2;y<h;y++)
+			{
+				for (x=0;x<w;x++)
+				{
+					u=si2-y;
+					t=0; k=0; p=0; q=0; r=0; v=0; q=0;
+					start=y-si2; if (start<0)start=0;
+					for (m=start;m<h;m++)
+					{
+						q=factors[u+m]; t+=q;
+						pk=(byte*)(&(timage[(m-y)*timageStride]));
+						r+=q*(*(pk+2));	// Red.
+						v+=q*(*(pk+1));	// Green.
+						p+=q*(*pk);	// Blue.
+						k+=q*(*(pk+3));	// Alpha.
+					}
+					if (t!=0)
+					{
+						r/=t; v/=t; p/=t; k/=t;
+					}
+					*(srcP+2)=(byte)(r<=255?(r>=0?r:0):255);	// Red.
+					*(srcP+1)=(byte)(v<=255?(v>=0?v:0):255);	// Green.
+					*srcP=(byte)(p<=255?(p>=0?p:0):255);		// Blue.
+					// Next pixel:
+					srcP+=4;
+					timage+=4;
+				}
+				// Next scanline:
+				timage+=minusWStride;
+				srcP+=minusWStride;
+			}
+
+			// Unlock the images.
+			dstImg.UnlockBits(srcData);
+			srcImg.UnlockBits(timageData);
+
+			return dstImg;
+		}
+	}
+}
