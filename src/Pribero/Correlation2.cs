@@ -347,6 +347,7 @@ namespace Pribero
 					*(srcP+2)=(byte)(r<=255?(r>=0?r:0):255);	// Red.
 					*(srcP+1)=(byte)(v<=255?(v>=0?v:0):255);	// Green.
 					*srcP=(byte)(p<=255?(p>=0?p:0):255);		// Blue.
+					*(srcP+3)=(byte)(k<=255?(k>=0?k:0):255);	// Alpha.
 					// Next pixel:
 					srcP+=4;
 					timage+=4;

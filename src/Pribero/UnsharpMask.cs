@@ -137,8 +137,9 @@ namespace Pribero
             get { return radius; }
             set
             {
-                // Accepts 4..200. Only a changed value marks the blur as stale.
-                if (value >= 4 && value <= 200)
+                // Accepts 5..200, the radii Blur accepts. Only a changed value marks the blur as
+                // stale.
+                if (value >= 5 && value <= 200)
                     if (value != radius)
                     {
                         radius = value;
