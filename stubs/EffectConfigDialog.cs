@@ -24,7 +24,6 @@ namespace PaintDotNet.Effects
 		public EffectConfigToken EffectToken
 		{
 			get {return theEffectToken;}
-			set {theEffectToken=value;}
 		}
 
 		/// <summary>

@@ -1,7 +1,6 @@
 namespace Pribero
 {
 	using System;
-	using System.Drawing;
 	using System.Windows.Forms;
 
 	/// <summary>
