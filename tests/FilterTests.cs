@@ -47,6 +47,15 @@ namespace UnsharpMask.Tests
 					}
 				}
 				Assert.True(unchangedAtThreshold > unchangedAtZero);
+
+				// A blur kept for one picture is not reused on another after a setter.
+				Pribero.UnsharpMask reused = new Pribero.UnsharpMask();
+				reused.Radius = 10;
+				reused.Apply(picture).Dispose();
+				reused.Amount = 30;
+				using (Bitmap gray = Pictures.Make(40, 20, (x, y) => Color.Gray))
+				using (Bitmap sharpened = reused.Apply(gray))
+					Assert.Equal(Pictures.Pixels(gray), Pictures.Pixels(sharpened));
 			}
 		}
 
@@ -93,6 +102,8 @@ namespace UnsharpMask.Tests
 			{
 				using (Bitmap xOnly = new Blur(10, false).Apply(stripes))
 					Assert.Equal(Pictures.Pixels(stripes), Pictures.Pixels(xOnly));
+				using (Bitmap standard = new Blur().Apply(stripes))
+					Assert.Equal(stripes.Size, standard.Size);
 				using (Bitmap both = new Blur(10, true).Apply(stripes))
 				{
 					int[] dst = Pictures.Pixels(both);

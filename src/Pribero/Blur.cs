@@ -34,6 +34,9 @@ namespace Pribero
 		/// </summary>
 		public Blur()
 		{
+			// Builds the kernel of the default radius, so Apply works before Radius is set or when
+			// it rejects a value.
+			UpdateKernel();
 		}
 
 		/// <summary>
@@ -41,7 +44,7 @@ namespace Pribero
 		/// </summary>
 		/// <param name="radius">Blur radius.</param>
 		/// <param name="useY">Use this correlation filter also in Y-direction.</param>
-		public Blur(int radius,bool useY)
+		public Blur(int radius,bool useY) : this()
 		{
 			Radius=radius;
 			this.useY=useY;

@@ -88,15 +88,17 @@ namespace Pribero
 			// offset advances both pointers.
 			int timageOffset=timageStride-w*4;
 
-			int x,y,k,p,q,r,t,si2;
+			int x,y,k,p,q,r,t,si2,lim;
 			si2=size/2;
-			// Limiting the half-width on narrow images keeps the three column ranges from
-			// overlapping. For example, size 31 on a 20-pixel-wide image gives si2 = 10 instead of
-			// 15.
-			if (si2>w/2)
+			// lim ends the left border columns. Limiting it on narrow images keeps the three column
+			// ranges from overlapping, while the taps keep the whole half-width si2. For example,
+			// size 31 on a 20-pixel-wide image gives lim = 10, si2 stays 15 and the middle range is
+			// empty, so the right border starts at lim.
+			lim=si2;
+			if (lim>w/2)
 			{
 				// Correct borders:
-				si2=w/2;
+				lim=w/2;
 			}
 			int u,v,m,w2,start;
 			byte* timage;
@@ -108,13 +110,13 @@ namespace Pribero
 			for (y=0;y<h;y++)
 			{
 				// Calculate pixels that have their kernel outside the picture in X-direction at left border.
-				for (x=0;x<si2;x++)
+				for (x=0;x<lim;x++)
 				{				
 					// u+m maps source column m to its kernel tap. m-x is that column relative to
 					// the current pixel, which timage points at.
 					u=si2-x;
 					t=0; k=0; p=0; q=0; r=0; v=0; q=0;
-					w2=x+si2;
+					w2=x+si2+1;
 					if (w2>w)
 						w2=w;
 					for (m=0;m<w2;m++)
@@ -175,7 +177,7 @@ namespace Pribero
 				}
 				
 				// Calculate pixels that have their kernel outside the picture in X-direction at right border.
-				for (x=w-si2;x<w;x++)
+				for (x=(w-si2>lim?w-si2:lim);x<w;x++)
 				{
 					u=si2-x;
 					t=0; k=0; p=0; q=0; r=0; v=0; q=0;
@@ -237,13 +239,14 @@ namespace Pribero
 			int timageStride=timageData.Stride;
 			int minusWStride=timageStride-w*4;
 
-			int x,y,k,p,q,r,t,si2;
+			int x,y,k,p,q,r,t,si2,lim;
 			si2=size/2;
 			// Same limit as the X pass, taken against the height.
-			if (si2>h/2)
+			lim=si2;
+			if (lim>h/2)
 			{
 				// Correct borders:
-				si2=h/2;
+				lim=h/2;
 			}
 			int u,v,m,h2,start;
 			byte *timage,srcP,pk;
@@ -251,14 +254,14 @@ namespace Pribero
 			srcP=(byte*)((void*)srcData.Scan0);
 			// timage and srcP walk the image once, top to bottom, so the top, middle and bottom
 			// row loops must stay in this order.
-			for (y=0;y<si2;y++)
+			for (y=0;y<lim;y++)
 			{
 				// Calculate pixels that have their kernel outside the picture in Y-direction at top border.
 				for (x=0;x<w;x++)
 				{
 					u=si2-y;
 					t=0; k=0; p=0; q=0; r=0; v=0; q=0;
-					h2=y+si2;
+					h2=y+si2+1;
 					if (h2>h)
 						h2=h;
 					for (m=0;m<h2;m++)
@@ -324,7 +327,7 @@ namespace Pribero
 			}
 			
 			// Calculate pixels that have their kernel outside the picture in Y-direction at bottom border.
-			for (y=h-si2;y<h;y++)
+			for (y=(h-si2>lim?h-si2:lim);y<h;y++)
 			{
 				for (x=0;x<w;x++)
 				{

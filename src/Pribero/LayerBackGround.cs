@@ -124,6 +124,7 @@ namespace Pribero
 				sb.Dispose(); sb=null;
 				g.Clip=oldClip;
 				clip.Dispose();
+				oldClip.Dispose();
 			}
 			catch
 			{

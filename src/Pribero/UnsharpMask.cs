@@ -38,6 +38,11 @@ namespace Pribero
 		private Bitmap blurImg;
 
         /// <summary>
+        /// Source image that blurImg was last used for, or null after BlurImg is set.
+        /// </summary>
+        private Bitmap blurSrc;
+
+        /// <summary>
         /// Byte offset of the red channel in a 32 bpp pixel.
         /// </summary>
         private const int R = 2;
@@ -96,6 +101,14 @@ namespace Pribero
         }
 
         /// <summary>
+        /// Disposes the cached blurred image that this object owns.
+        /// </summary>
+        public override void Dispose()
+        {
+            BlurImg = null;
+        }
+
+        /// <summary>
         /// Create a new blur radius (true) or use old (false)?
         /// </summary>
         public bool newRadius = true;
@@ -122,7 +135,7 @@ namespace Pribero
             set
             {
                 // Out-of-range values are ignored, but newRadius is still cleared, so the next
-                // Apply can reuse the cached blur.
+                // Apply can reuse the cached blur if it is on the same image.
                 if (value >= 0 && value <= 100)
                     amount = value;
                 newRadius = false;
@@ -206,6 +219,7 @@ namespace Pribero
                     blurImg = null;
                 }
                 blurImg = value;
+                blurSrc = null;
                 newRadius = false;
             }
         }
@@ -224,7 +238,7 @@ namespace Pribero
             // Locks the destination bitmap:
             BitmapData dstData = dstImg.LockBits(new Rectangle(0, 0, w, h), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
             // Generates a blured version of the source image:
-            if (newRadius||blurImg==null)
+            if (newRadius||blurImg==null||(blurSrc!=null&&blurSrc!=srcImg))
             {
 				if (blurImg!=null)
 				{
@@ -235,8 +249,9 @@ namespace Pribero
                 blurImg = blurFilter.Apply(srcImg);
             }
             // Reset after every call, so a cached blur serves only the first Apply after a setter
-            // clears newRadius. Later calls blur again.
+            // clears newRadius, and only on the image it was used for. Later calls blur again.
             newRadius=true;
+            blurSrc=srcImg;
 
             // Locks the blur and source image.
       	    BitmapData bluData =blurImg.LockBits(new Rectangle(0, 0, w, h), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
@@ -244,7 +259,8 @@ namespace Pribero
             // bitmap and a bitmap cannot be locked twice at once.
             BitmapData srcData = srcImg.LockBits(new Rectangle(0, 0, w, h), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
             
-            // All three bitmaps share width and 32 bpp format, so one row offset fits each.
+            // Source and destination share width and 32 bpp format, so one row offset fits both.
+            // The blur may be wider, so it steps by its own stride.
             int offset = srcData.Stride - w * 4;
 
             byte r, g, b;
@@ -311,7 +327,7 @@ namespace Pribero
                 }
                 // Next scanline:
                 src += offset;
-                blur += offset;
+                blur += bluData.Stride - w * 4;
                 dst += offset;
             }
 

@@ -84,6 +84,7 @@ namespace PaintDotNet.Effects
                     components.Dispose();
 					components = null;
                 }
+                filter.Dispose();
             }
             base.Dispose( disposing );
         }

@@ -41,6 +41,7 @@ namespace PaintDotNet.Effects
 					filter.Luminance = token.cbox1;
 					filter.UseY = token.useY;
 					result = filter.Apply(srcImg);
+					filter.Dispose();
 				}
 				foreach (Rectangle rect in rois)
 					CopyRectangle(result, dstImg, rect);
