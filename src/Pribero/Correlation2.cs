@@ -2,7 +2,6 @@ namespace Pribero
 {
 	using System.Drawing;
 	using System.Drawing.Imaging;
-	using System.Media;
 
 	/// <summary>
 	/// Correlation filter.
@@ -78,17 +77,17 @@ namespace Pribero
 			Bitmap dstImg=(Bitmap)srcImg.Clone();
 
 			// Lock the images:
-			BitmapData srcData=dstImg.LockBits(new Rectangle(0,0,w,h),ImageLockMode.ReadWrite,PixelFormat.Format32bppArgb);
+			BitmapData dstData=dstImg.LockBits(new Rectangle(0,0,w,h),ImageLockMode.ReadWrite,PixelFormat.Format32bppArgb);
 			// The output is a clone written in place, while every tap reads the untouched source,
 			// so results already written never feed later pixels.
-			BitmapData timageData=(BitmapData)srcImg.LockBits(new Rectangle(0,0,w,h),ImageLockMode.ReadOnly,PixelFormat.Format32bppArgb);
+			BitmapData srcData=srcImg.LockBits(new Rectangle(0,0,w,h),ImageLockMode.ReadOnly,PixelFormat.Format32bppArgb);
 
-			int timageStride=timageData.Stride;
+			int stride=srcData.Stride;
 			// Padding bytes at the end of each row. Both bitmaps share width and format, so one
 			// offset advances both pointers.
-			int timageOffset=timageStride-w*4;
+			int offset=stride-w*4;
 
-			int x,y,k,p,q,r,t,si2,lim;
+			int x,y,a,b,q,r,t,si2,lim;
 			si2=size/2;
 			// lim ends the left border columns. Limiting it on narrow images keeps the three column
 			// ranges from overlapping, while the taps keep the whole half-width si2. For example,
@@ -100,12 +99,12 @@ namespace Pribero
 				// Correct borders:
 				lim=w/2;
 			}
-			int u,v,m,w2,start;
-			byte* timage;
-			byte *srcP,pk;
+			int u,g,m,w2,start;
+			byte* src;
+			byte *dst,pk;
 			// First.
-			timage=(byte*)((void*)timageData.Scan0);
-			srcP=(byte*)((void*)srcData.Scan0);
+			src=(byte*)srcData.Scan0;
+			dst=(byte*)dstData.Scan0;
 			// Loop over all lines.
 			for (y=0;y<h;y++)
 			{
@@ -113,9 +112,9 @@ namespace Pribero
 				for (x=0;x<lim;x++)
 				{				
 					// u+m maps source column m to its kernel tap. m-x is that column relative to
-					// the current pixel, which timage points at.
+					// the current pixel, which src points at.
 					u=si2-x;
-					t=0; k=0; p=0; q=0; r=0; v=0; q=0;
+					t=0; a=0; b=0; q=0; r=0; g=0;
 					w2=x+si2+1;
 					if (w2>w)
 						w2=w;
@@ -124,26 +123,26 @@ namespace Pribero
 						q=factors[u+m];
 						t+=q;
 						// pk is the current source pixel.
-						pk=(byte*)(&(((int*)timage)[m-x]));
+						pk=(byte*)(&(((int*)src)[m-x]));
 						r+=q*(*(pk+2));		// Red.
-						v+=q*(*(pk+1));		// Green.
-						p+=q*(*pk);		// Blue.
-						k+=q*(*(pk+3));		// Alpha.
+						g+=q*(*(pk+1));		// Green.
+						b+=q*(*pk);		// Blue.
+						a+=q*(*(pk+3));		// Alpha.
 					}
 					// Only the taps inside the image are summed, so dividing by their own total t
 					// keeps edge brightness. If they sum to zero, the raw sum goes straight to the
 					// clamp.
 					if (t!=0)
 					{
-						r/=t; v/=t; p/=t; k/=t;
+						r/=t; g/=t; b/=t; a/=t;
 					}
-					*(srcP+2)=(byte)(r<=255?(r>=0?r:0):255);	// Red.
-					*(srcP+1)=(byte)(v<=255?(v>=0?v:0):255);	// Green.
-					*srcP=(byte)(p<=255?(p>=0?p:0):255);		// Blue.
-					*(srcP+3)=(byte)(k<=255?(k>=0?k:0):255);	// Alpha.
+					*(dst+2)=(byte)(r<=255?(r>=0?r:0):255);	// Red.
+					*(dst+1)=(byte)(g<=255?(g>=0?g:0):255);	// Green.
+					*dst=(byte)(b<=255?(b>=0?b:0):255);		// Blue.
+					*(dst+3)=(byte)(a<=255?(a>=0?a:0):255);	// Alpha.
 					// Next pixel:
-					srcP+=4;
-					timage+=4;
+					dst+=4;
+					src+=4;
 				}
 
 
@@ -151,69 +150,69 @@ namespace Pribero
 				for (x=si2;x<w-si2;x++)
 				{
 					u=si2-x;
-					k=0; p=0; q=0; r=0; v=0; q=0;
+					a=0; b=0; q=0; r=0; g=0;
 					for (m=x-si2;m<=x+si2;m++)
 					{
 						q=factors[u+m];
-						pk=(byte*)(&(((int*)timage)[m-x]));
+						pk=(byte*)(&(((int*)src)[m-x]));
 						r+=q*(*(pk+2));	// Red.
-						v+=q*(*(pk+1));	// Green.
-						p+=q*(*pk);	// Blue.
-						k+=q*(*(pk+3));	// Alpha.
+						g+=q*(*(pk+1));	// Green.
+						b+=q*(*pk);	// Blue.
+						a+=q*(*(pk+3));	// Alpha.
 					}
 					// All taps lie inside the image here, so the precomputed div equals their
 					// total.
 					if (div!=0)
 					{
-						r/=div; v/=div; p/=div; k/=div;
+						r/=div; g/=div; b/=div; a/=div;
 					}
-					*(srcP+2)=(byte)(r<=255?(r>=0?r:0):255);	// Red.
-					*(srcP+1)=(byte)(v<=255?(v>=0?v:0):255);	// Green.
-					*srcP=(byte)(p<=255?(p>=0?p:0):255);		// Blue.
-					*(srcP+3)=(byte)(k<=255?(k>=0?k:0):255);	// Alpha.
+					*(dst+2)=(byte)(r<=255?(r>=0?r:0):255);	// Red.
+					*(dst+1)=(byte)(g<=255?(g>=0?g:0):255);	// Green.
+					*dst=(byte)(b<=255?(b>=0?b:0):255);		// Blue.
+					*(dst+3)=(byte)(a<=255?(a>=0?a:0):255);	// Alpha.
 					// Next pixel:
-					srcP+=4;
-					timage+=4;
+					dst+=4;
+					src+=4;
 				}
 				
 				// Calculate pixels that have their kernel outside the picture in X-direction at right border.
 				for (x=(w-si2>lim?w-si2:lim);x<w;x++)
 				{
 					u=si2-x;
-					t=0; k=0; p=0; q=0; r=0; v=0; q=0;
+					t=0; a=0; b=0; q=0; r=0; g=0;
 					start=x-si2;
 					if (start<0)
 						start=0;
 					for (m=start;m<w;m++)
 					{
 						q=factors[u+m]; t+=q;
-						pk=(byte*)(&(((int*)timage)[m-x]));
+						pk=(byte*)(&(((int*)src)[m-x]));
 						r+=q*(*(pk+2));	// Red.
-						v+=q*(*(pk+1));	// Green.
-						p+=q*(*pk);	// Blue.
-						k+=q*(*(pk+3));	// Alpha.
+						g+=q*(*(pk+1));	// Green.
+						b+=q*(*pk);	// Blue.
+						a+=q*(*(pk+3));	// Alpha.
 					}
 					if (t!=0)
 					{
-						r/=t; v/=t; p/=t; k/=t;
+						r/=t; g/=t; b/=t; a/=t;
 					}
-					*(srcP+2)=(byte)(r<=255?(r>=0?r:0):255);	// Red.
-					*(srcP+1)=(byte)(v<=255?(v>=0?v:0):255);	// Green.
-					*srcP=(byte)(p<=255?(p>=0?p:0):255);		// Blue.
-					*(srcP+3)=(byte)(k<=255?(k>=0?k:0):255);	// Alpha.
+					*(dst+2)=(byte)(r<=255?(r>=0?r:0):255);	// Red.
+					*(dst+1)=(byte)(g<=255?(g>=0?g:0):255);	// Green.
+					*dst=(byte)(b<=255?(b>=0?b:0):255);		// Blue.
+					*(dst+3)=(byte)(a<=255?(a>=0?a:0):255);	// Alpha.
 					// Next pixel:
-					srcP+=4;
-					timage+=4;
+					dst+=4;
+					src+=4;
 				}
 				// Both pointers already moved w pixels in this row, so this skips only the row
 				// padding.
-				srcP+=timageOffset;
-				timage+=timageOffset;
+				dst+=offset;
+				src+=offset;
 			}
 
 			// Unlock the images.
-			dstImg.UnlockBits(srcData);
-			srcImg.UnlockBits(timageData);
+			dstImg.UnlockBits(dstData);
+			srcImg.UnlockBits(srcData);
 
 			return dstImg;
 
@@ -233,13 +232,13 @@ namespace Pribero
 			Bitmap dstImg=(Bitmap)srcImg.Clone();
 
 			// Lock the images:
-			BitmapData srcData=dstImg.LockBits(new Rectangle(0,0,w,h),ImageLockMode.ReadWrite,PixelFormat.Format32bppArgb);
-			BitmapData timageData=(BitmapData)srcImg.LockBits(new Rectangle(0,0,w,h),ImageLockMode.ReadOnly,PixelFormat.Format32bppArgb);
+			BitmapData dstData=dstImg.LockBits(new Rectangle(0,0,w,h),ImageLockMode.ReadWrite,PixelFormat.Format32bppArgb);
+			BitmapData srcData=srcImg.LockBits(new Rectangle(0,0,w,h),ImageLockMode.ReadOnly,PixelFormat.Format32bppArgb);
 
-			int timageStride=timageData.Stride;
-			int minusWStride=timageStride-w*4;
+			int stride=srcData.Stride;
+			int offset=stride-w*4;
 
-			int x,y,k,p,q,r,t,si2,lim;
+			int x,y,a,b,q,r,t,si2,lim;
 			si2=size/2;
 			// Same limit as the X pass, taken against the height.
 			lim=si2;
@@ -248,11 +247,11 @@ namespace Pribero
 				// Correct borders:
 				lim=h/2;
 			}
-			int u,v,m,h2,start;
-			byte *timage,srcP,pk;
-			timage=(byte*)((void*)timageData.Scan0);
-			srcP=(byte*)((void*)srcData.Scan0);
-			// timage and srcP walk the image once, top to bottom, so the top, middle and bottom
+			int u,g,m,h2,start;
+			byte *src,dst,pk;
+			src=(byte*)srcData.Scan0;
+			dst=(byte*)dstData.Scan0;
+			// src and dst walk the image once, top to bottom, so the top, middle and bottom
 			// row loops must stay in this order.
 			for (y=0;y<lim;y++)
 			{
@@ -260,7 +259,7 @@ namespace Pribero
 				for (x=0;x<w;x++)
 				{
 					u=si2-y;
-					t=0; k=0; p=0; q=0; r=0; v=0; q=0;
+					t=0; a=0; b=0; q=0; r=0; g=0;
 					h2=y+si2+1;
 					if (h2>h)
 						h2=h;
@@ -269,27 +268,27 @@ namespace Pribero
 						q=factors[u+m];
 						t+=q;
 						// pk is the current source pixel.
-						pk=(byte*)(&(timage[(m-y)*timageStride]));
+						pk=&src[(m-y)*stride];
 						r+=q*(*(pk+2));		// Red.
-						v+=q*(*(pk+1));		// Green.
-						p+=q*(*pk);		    // Blue.
-						k+=q*(*(pk+3));		// Alpha.
+						g+=q*(*(pk+1));		// Green.
+						b+=q*(*pk);		    // Blue.
+						a+=q*(*(pk+3));		// Alpha.
 					}
 					if (t!=0)
 					{
-						r/=t; v/=t; p/=t; k/=t;
+						r/=t; g/=t; b/=t; a/=t;
 					}
-					*(srcP+2)=(byte)(r<=255?(r>=0?r:0):255);	// Red.
-					*(srcP+1)=(byte)(v<=255?(v>=0?v:0):255);	// Green.
-					*srcP=(byte)(p<=255?(p>=0?p:0):255);		// Blue.
-					*(srcP+3)=(byte)(k<=255?(k>=0?k:0):255);	// Alpha.
+					*(dst+2)=(byte)(r<=255?(r>=0?r:0):255);	// Red.
+					*(dst+1)=(byte)(g<=255?(g>=0?g:0):255);	// Green.
+					*dst=(byte)(b<=255?(b>=0?b:0):255);		// Blue.
+					*(dst+3)=(byte)(a<=255?(a>=0?a:0):255);	// Alpha.
 					// Next pixel:
-					srcP+=4;
-					timage+=4;
+					dst+=4;
+					src+=4;
 				}
 				// Next scanline:
-				timage+=minusWStride;
-				srcP+=minusWStride;
+				src+=offset;
+				dst+=offset;
 			}
 
 
@@ -299,31 +298,31 @@ namespace Pribero
 				for (x=0;x<w;x++)
 				{
 					u=si2-y;
-					k=0; p=0; q=0; r=0; v=0; q=0;
+					a=0; b=0; q=0; r=0; g=0;
 					for (m=y-si2;m<=y+si2;m++)
 					{
 						q=factors[u+m];
-						pk=(byte*)(&(timage[(m-y)*timageStride]));
+						pk=&src[(m-y)*stride];
 						r+=q*(*(pk+2));	// Red.
-						v+=q*(*(pk+1));	// Green.
-						p+=q*(*pk);	// Blue.
-						k+=q*(*(pk+3));	// Alpha.
+						g+=q*(*(pk+1));	// Green.
+						b+=q*(*pk);	// Blue.
+						a+=q*(*(pk+3));	// Alpha.
 					}
 					if (div!=0)
 					{
-						r/=div; v/=div; p/=div; k/=div;
+						r/=div; g/=div; b/=div; a/=div;
 					}
-					*(srcP+2)=(byte)(r<=255?(r>=0?r:0):255);	// Red.
-					*(srcP+1)=(byte)(v<=255?(v>=0?v:0):255);	// Green.
-					*srcP=(byte)(p<=255?(p>=0?p:0):255);		// Blue.
-					*(srcP+3)=(byte)(k<=255?(k>=0?k:0):255);	// Alpha.
+					*(dst+2)=(byte)(r<=255?(r>=0?r:0):255);	// Red.
+					*(dst+1)=(byte)(g<=255?(g>=0?g:0):255);	// Green.
+					*dst=(byte)(b<=255?(b>=0?b:0):255);		// Blue.
+					*(dst+3)=(byte)(a<=255?(a>=0?a:0):255);	// Alpha.
 					// Next pixel:
-					srcP+=4;
-					timage+=4;
+					dst+=4;
+					src+=4;
 				}
 				// Next scanline:
-				timage+=minusWStride;
-				srcP+=minusWStride;
+				src+=offset;
+				dst+=offset;
 			}
 			
 			// Calculate pixels that have their kernel outside the picture in Y-direction at bottom border.
@@ -332,37 +331,37 @@ namespace Pribero
 				for (x=0;x<w;x++)
 				{
 					u=si2-y;
-					t=0; k=0; p=0; q=0; r=0; v=0; q=0;
+					t=0; a=0; b=0; q=0; r=0; g=0;
 					start=y-si2; if (start<0)start=0;
 					for (m=start;m<h;m++)
 					{
 						q=factors[u+m]; t+=q;
-						pk=(byte*)(&(timage[(m-y)*timageStride]));
+						pk=&src[(m-y)*stride];
 						r+=q*(*(pk+2));	// Red.
-						v+=q*(*(pk+1));	// Green.
-						p+=q*(*pk);	// Blue.
-						k+=q*(*(pk+3));	// Alpha.
+						g+=q*(*(pk+1));	// Green.
+						b+=q*(*pk);	// Blue.
+						a+=q*(*(pk+3));	// Alpha.
 					}
 					if (t!=0)
 					{
-						r/=t; v/=t; p/=t; k/=t;
+						r/=t; g/=t; b/=t; a/=t;
 					}
-					*(srcP+2)=(byte)(r<=255?(r>=0?r:0):255);	// Red.
-					*(srcP+1)=(byte)(v<=255?(v>=0?v:0):255);	// Green.
-					*srcP=(byte)(p<=255?(p>=0?p:0):255);		// Blue.
-					*(srcP+3)=(byte)(k<=255?(k>=0?k:0):255);	// Alpha.
+					*(dst+2)=(byte)(r<=255?(r>=0?r:0):255);	// Red.
+					*(dst+1)=(byte)(g<=255?(g>=0?g:0):255);	// Green.
+					*dst=(byte)(b<=255?(b>=0?b:0):255);		// Blue.
+					*(dst+3)=(byte)(a<=255?(a>=0?a:0):255);	// Alpha.
 					// Next pixel:
-					srcP+=4;
-					timage+=4;
+					dst+=4;
+					src+=4;
 				}
 				// Next scanline:
-				timage+=minusWStride;
-				srcP+=minusWStride;
+				src+=offset;
+				dst+=offset;
 			}
 
 			// Unlock the images.
-			dstImg.UnlockBits(srcData);
-			srcImg.UnlockBits(timageData);
+			dstImg.UnlockBits(dstData);
+			srcImg.UnlockBits(srcData);
 
 			return dstImg;
 		}

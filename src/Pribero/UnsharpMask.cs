@@ -3,7 +3,6 @@ namespace Pribero
     using System;
     using System.Drawing;
     using System.Drawing.Imaging;
-    using System.Media;
 
     /// <summary>
     /// Effect to be used for filtering images.
