@@ -393,7 +393,7 @@ namespace PaintDotNet.Effects
 		{
 			if (updating)
 				return;
-			this.nAmount1.Value = (decimal)this.sAmount1.Value;
+			this.nAmount1.Value = this.sAmount1.Value;
 			this.Update();
 			this.RefreshFilter(false, false);
 		}
@@ -402,7 +402,7 @@ namespace PaintDotNet.Effects
 		{
 			if (updating)
 				return;
-			this.nAmount2.Value = (decimal)this.sAmount2.Value;
+			this.nAmount2.Value = this.sAmount2.Value;
 			this.Update();
 			this.RefreshFilter(true, false);
 		}
@@ -411,7 +411,7 @@ namespace PaintDotNet.Effects
 		{
 			if (updating)
 				return;
-			this.nAmount3.Value = (decimal)this.sAmount3.Value;
+			this.nAmount3.Value = this.sAmount3.Value;
 			this.Update();
 			this.RefreshFilter(false, false);
 		}
